@@ -105,9 +105,9 @@ namespace Spider
             }
             string rs = HotelInterfaceTools.SendRQandGetRS(rq, HotSpiderSettings.uri);
             Console.WriteLine(rs);
-            string logFile = HotelInterfaceTools.getPath(HotSpiderSettings.localPath, "LOG") + "spider.Log";
             if (args[0] == "Reservation" && HotelInterfaceTools.RSSuccess(rs) == "Success" && !rs.Contains("HotelReservation"))
             {
+                string logFile = HotelInterfaceTools.getPath(HotSpiderSettings.localPath, "LOG") + "spider.Log";
                 msg = "keine neuen Reservierungen";
                 HotelInterfaceTools.WriteLog(rs, msg);
                 if (File.ReadAllLines(logFile).Length >= 2 && HotelInterfaceTools.isLogStatus("Success", 1, msg, 2, logFile))
