@@ -148,6 +148,10 @@ namespace Spider
         System.Windows.Forms.MessageBox.Show("Ein Problem beim Empfangen einer Nachricht ist aufgetreten. Bitte versuchen sie es zu einem späteren Zeitpunkt wieder. Wenden sie sich bitte an den Support, wenn der Fehler weiterhin auftritt.", "Hotel-Spider - Fehlermeldung!");
         HotelInterfaceTools.CloseApplication();
       }
+      finally
+      {
+        wsResponse.Close();
+      }
       return sb.ToString();
     }
 
@@ -251,7 +255,7 @@ namespace Spider
             }
             catch (XmlException e)
             {
-              HotelInterfaceTools.WriteLog("Ein Problem beim Schreiben in die Log-Datei ist aufgetreten. RuntimeError: "+e);
+              sw.WriteLine(DateTime.Now + ", Ein Problem beim Schreiben in die Log-Datei ist aufgetreten. RuntimeError: "+e);
               System.Windows.Forms.MessageBox.Show("Ein Problem beim Schreiben in die Log-Datei ist aufgetreten. Bitte wenden sie sich an den Support.", "Hotel-Spider - Fehlermeldung!");
               HotelInterfaceTools.CloseApplication();
             }
@@ -378,14 +382,14 @@ namespace Spider
           lengthM = true;
         if (bisStr[2] == "29" & bisStr[1] == "02")
           lengthM = true;
-        if (bisStr[2] == "28" & bisStr[1] == "02" & (bisStr[0] == "2016" || bisStr[0] == "2020" || bisStr[0] == "2024" || bisStr[0] == "2028" || bisStr[0] == "2032" || bisStr[0] == "2036" || bisStr[0] == "2040"))
+        if (bisStr[2] == "28" & bisStr[1] == "02" & !DateTime.IsLeapYear(Convert.ToInt16(bisStr[0])))
           lengthM = true;
       }
 
       // Returns "00" when bis is the last day of its month and von lies in the next month, so the
       // caller's day+1 test holds. For example, bis 30 April and von 1 May give 1 == 0 + 1.
       if (lengthM)
-        if (Convert.ToInt16(vonStr[1]) == Convert.ToInt16(bisStr[1])+1)
+        if (Convert.ToInt16(vonStr[1]) == Convert.ToInt16(bisStr[1]) % 12 + 1)
           bisDd = "00";
 
       return bisDd;
@@ -654,6 +658,7 @@ namespace Spider
             HotelInterfaceTools.WriteLog("Folgende Datei fehlt: " + HotSpiderSettings.ifcPath + "xslt\\CsvInv.xslt");
             System.Windows.Forms.MessageBox.Show("Fehler beim Bearbeiten der Zimmer-Daten. Bitte wenden sie sich an den Support.", "Hotel-Spider - Fehlermeldung!");
             HotelInterfaceTools.CloseApplication();
+            return XML;
           }
           }
           else if (elementName.Equals("Rate"))
@@ -667,6 +672,7 @@ namespace Spider
               HotelInterfaceTools.WriteLog("Folgende Datei fehlt: " + HotSpiderSettings.ifcPath + "xslt\\CsvRate.xslt");
               System.Windows.Forms.MessageBox.Show("Fehler beim Bearbeiten der Preis-Daten. Bitte wenden sie sich an den Support.", "Hotel-Spider - Fehlermeldung!");
               HotelInterfaceTools.CloseApplication();
+              return XML;
             }
           }
           else if (elementName.Equals("Restriction"))
@@ -680,6 +686,7 @@ namespace Spider
               HotelInterfaceTools.WriteLog("Folgende Datei fehlt: " + HotSpiderSettings.ifcPath + "xslt\\CsvRest.xslt");
               System.Windows.Forms.MessageBox.Show("Fehler beim Bearbeiten der Einschränkungs-Daten. Bitte wenden sie sich an den Support.", "Hotel-Spider - Fehlermeldung!");
               HotelInterfaceTools.CloseApplication();
+              return XML;
             }
           }
           xsl.Transform(xmlTypPath, xmlTypPath + "_TEMP.xml");
@@ -689,6 +696,7 @@ namespace Spider
           HotelInterfaceTools.WriteLog("Fehler beim Transformieren der XML-Dateien: "+exc);
           System.Windows.Forms.MessageBox.Show("Fehler beim Bearbeiten der Zimmer-Daten. Bitte wenden sie sich an den Support.", "Hotel-Spider - Fehlermeldung!");
           HotelInterfaceTools.CloseApplication();
+          return XML;
         }
 
         DataSet xmlDs = new DataSet();
@@ -713,7 +721,7 @@ namespace Spider
       string XML = "";
       DataSet ds = new DataSet();
       ds = ReadOleDbTable(HotelInterfaceTools.getPath(HotSpiderSettings.localPath, "LOG"), qStrAvail);
-      if (ds.Tables[0].Rows.Count == 0)
+      if (ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
       {
         System.Windows.Forms.MessageBox.Show("Die Hotel-Spider Schnittstelle hat keine Daten erhalten. Bitte bestätigen oder wiederholen sie ihre Eingabe.", "Hotel-Spider");
         HotelInterfaceTools.CloseApplication();
@@ -770,6 +778,7 @@ namespace Spider
         HotelInterfaceTools.WriteLog("Fehler beim Transformieren der XML-Dateien: " + exc);
         System.Windows.Forms.MessageBox.Show("Fehler beim Bearbeiten der Zimmer-Daten. Bitte wenden sie sich an den Support.", "Hotel-Spider - Fehlermeldung!");
         HotelInterfaceTools.CloseApplication();
+        return;
       }
 
       // j ends one past the last transformed file, so only outputs that were written are touched.

@@ -74,6 +74,9 @@ namespace Spider
             {
                 xml = HotelInterfaceTools.ReadOleDbAsXML("SELECT datum, " + columns + " FROM avail_S WHERE " + flagColumn, element, chooseA, chooseB, chooseC);
             }
+            // Empty after a failed read or transform: CloseApplication has already run.
+            if (xml == "")
+                return;
             HotelInterfaceTools.WriteDataLog(HotelInterfaceTools.XmlToCSV(xml), set);
             string file = ifcPath + "xml\\LorvaZa_Data_" + element + ".xml";
             File.WriteAllText(file, xml);

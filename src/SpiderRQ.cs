@@ -72,7 +72,7 @@ namespace Spider
             string hotelName = HotSpiderSettings.hotelName;
             string bookingChannel = HotSpiderSettings.bookingChannel;
             string str = "<OTA_HotelBookingRuleNotifRQ PrimaryLangID=\"en\" TimeStamp=\"" + HotelInterfaceTools.TimeStamp() +
-                         "\"\r\n           Target=\"Production\" Version=\"1.000\"\r\n           xmlns=\"http://www.opentravel.org/OTA/2003/05\"\r\n           xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" \r\n           xsi:schemaLocation=\"http://www.opentravel.org/OTA/2003/05 OTA_HotelRatePlanNotifRQ.xsd\">\r\n           <POS>\r\n               <Source>\r\n                   <RequestorID ID=\"" +
+                         "\"\r\n           Target=\"Production\" Version=\"1.000\"\r\n           xmlns=\"http://www.opentravel.org/OTA/2003/05\"\r\n           xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" \r\n           xsi:schemaLocation=\"http://www.opentravel.org/OTA/2003/05 OTA_HotelBookingRuleNotifRQ.xsd\">\r\n           <POS>\r\n               <Source>\r\n                   <RequestorID ID=\"" +
                          requestorID + "\" MessagePassword=\"" + messagePassword + "\" ID_Context=\"" + id_context +
                          "\">\r\n                       <CompanyName>" + companyName + "</CompanyName>\r\n                   </RequestorID>\r\n                   <BookingChannel Type=\"" +
                          bookingChannel + "\" />\r\n               </Source>\r\n           </POS>\r\n           <RuleMessages HotelCode=\"" +
@@ -94,15 +94,14 @@ namespace Spider
             string hotelCode = HotSpiderSettings.hotelCode;
             string hotelName = HotSpiderSettings.hotelName;
             string bookingChannel = HotSpiderSettings.bookingChannel;
-            // The room candidates and the HotelRef code are literal text in this string, not read
-            // from settings, so a change to the stored hotelCode does not reach this query.
+            // The room candidates are literal text in this string, not read from settings.
             string str = "<OTA_HotelInvCountRQ PrimaryLangID=\"en\" TimeStamp=\"" + HotelInterfaceTools.TimeStamp() +
                          "\"\r\n    Target=\"Production\" Version=\"1.000\"\r\n    xmlns=\"http://www.opentravel.org/OTA/2003/05\"\r\n    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" \r\n    xsi:schemaLocation=\"http://www.opentravel.org/OTA/2003/05 OTA_HotelInvCountRQ.xsd\">\r\n    <POS>\r\n        <Source>\r\n            <RequestorID ID=\"" +
                          requestorID + "\" MessagePassword=\"" + messagePassword + "\" ID_Context=\"" + id_context +
                          "\">\r\n                <CompanyName>" + companyName + "</CompanyName>\r\n            </RequestorID>\r\n            <BookingChannel Type=\"" +
                          bookingChannel + "\" />\r\n        </Source>\r\n    </POS>\r\n    <HotelInvCountRequests>\r\n        <HotelInvCountRequest>\r\n            <DateRange Start=\"" +
                          start + "\" End=\"" + end +
-                         "\" />\r\n            <RoomTypeCandidates>\r\n                <RoomTypeCandidate RoomID=\"16167\" />    \r\n                <RoomTypeCandidate RoomID=\"16168\" /> \r\n                <RoomTypeCandidate RoomID=\"16169\" />\r\n                <RoomTypeCandidate RoomID=\"16170\" />           \r\n            </RoomTypeCandidates>\r\n            <HotelRef HotelCode=\"2582\" />\r\n        </HotelInvCountRequest>\r\n    </HotelInvCountRequests>\r\n</OTA_HotelInvCountRQ>";
+                         "\" />\r\n            <RoomTypeCandidates>\r\n                <RoomTypeCandidate RoomID=\"16167\" />    \r\n                <RoomTypeCandidate RoomID=\"16168\" /> \r\n                <RoomTypeCandidate RoomID=\"16169\" />\r\n                <RoomTypeCandidate RoomID=\"16170\" />           \r\n            </RoomTypeCandidates>\r\n            <HotelRef HotelCode=\"" + hotelCode + "\" />\r\n        </HotelInvCountRequest>\r\n    </HotelInvCountRequests>\r\n</OTA_HotelInvCountRQ>";
             return str;
         }
 
@@ -122,7 +121,7 @@ namespace Spider
             // Version is 2.000 here, while the other messages use 1.000. SelectionType
             // "Undelivered" asks only for reservations the channel has not yet handed over.
             string str = "<OTA_ReadRQ PrimaryLangID=\"en\" TimeStamp=\"" + HotelInterfaceTools.TimeStamp() +
-                         "\"\r\n    Target=\"Production\" Version=\"2.000\"\r\n    xmlns=\"http://www.opentravel.org/OTA/2003/05\"\r\n    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" \r\n    xsi:schemaLocation=\"http://www.opentravel.org/OTA/2003/05 OTA_HotelBookingRuleNotifRQ.xsd\">\r\n    <POS>\r\n        <Source>\r\n            <RequestorID ID=\"" +
+                         "\"\r\n    Target=\"Production\" Version=\"2.000\"\r\n    xmlns=\"http://www.opentravel.org/OTA/2003/05\"\r\n    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" \r\n    xsi:schemaLocation=\"http://www.opentravel.org/OTA/2003/05 OTA_ReadRQ.xsd\">\r\n    <POS>\r\n        <Source>\r\n            <RequestorID ID=\"" +
                          requestorID + "\" MessagePassword=\"" + messagePassword + "\" ID_Context=\"" + id_context +
                          "\">\r\n                <CompanyName>" + companyName + "</CompanyName>\r\n            </RequestorID>\r\n            <BookingChannel Type=\"" +
                          bookingChannel + "\" />\r\n        </Source>\r\n    </POS>\r\n    <ReadRequests>\r\n        <HotelReadRequest HotelCode=\"" +
@@ -168,7 +167,7 @@ namespace Spider
             string hotelName = HotSpiderSettings.hotelName;
             string bookingChannel = HotSpiderSettings.bookingChannel;
             string str = "<OTA_HotelRatePlanRQ PrimaryLangID=\"en\" TimeStamp=\"" + HotelInterfaceTools.TimeStamp() +
-                         "\"\r\n    Target=\"Production\" Version=\"1.000\"\r\n    xmlns=\"http://www.opentravel.org/OTA/2003/05\"\r\n    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" \r\n    xsi:schemaLocation=\"http://www.opentravel.org/OTA/2003/05 OTA_HotelDescriptiveInfoRQ.xsd\">\r\n    <POS>\r\n        <Source>\r\n            <RequestorID ID=\"" +
+                         "\"\r\n    Target=\"Production\" Version=\"1.000\"\r\n    xmlns=\"http://www.opentravel.org/OTA/2003/05\"\r\n    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" \r\n    xsi:schemaLocation=\"http://www.opentravel.org/OTA/2003/05 OTA_HotelRatePlanRQ.xsd\">\r\n    <POS>\r\n        <Source>\r\n            <RequestorID ID=\"" +
                          requestorID + "\" MessagePassword=\"" + messagePassword + "\" ID_Context=\"" + id_context +
                          "\">\r\n                <CompanyName>" + companyName + "</CompanyName>\r\n            </RequestorID>\r\n            <BookingChannel Type=\"" +
                          bookingChannel + "\" />\r\n        </Source>\r\n    </POS>\r\n    <RatePlans>\r\n        <RatePlan>\r\n            <HotelRef HotelCode=\"" +

@@ -56,10 +56,12 @@ namespace Spider.Tests
         [InlineData("room_U.dat", "Rooms", "Zimmer abgerufen", "<GuestRoom Code=\"16167\" />", "<GuestRoom Code=\"16168\" />")]
         [InlineData("price_U.dat", "RatePlans", "Ratenpläne abgerufen", "<RatePlans HotelCode=\"2582\">", "AmountAfterTax=\"135.00\"")]
         [InlineData("room_U.dat", "Inventories 2026-12-01 2026-12-31", "Verfügbarkeiten abgerufen", "InvTypeCode=\"16167\"", "Start=\"2026-12-04\" End=\"2026-12-04\" InvTypeCode=\"16168\"")]
-        public void Request_PrintsTheChannelsAnswerForWhatWasPushed(string flag, string request, string message, string first, string second)
+        [InlineData("room_U.dat", "Inventories 2026-12-01 2026-12-31", "Verfügbarkeiten abgerufen", "<Inventories HotelCode=\"4711\">", "InvTypeCode=\"16167\"", "4711")]
+        public void Request_PrintsTheChannelsAnswerForWhatWasPushed(string flag, string request, string message, string first, string second, string hotelCode = "2582")
         {
             using (Pms pms = new Pms(flag))
             {
+                HotSpiderSettings.hotelCode = hotelCode;
                 pms.StartChannel();
 
                 string answer = Run(request.Split(' '));

@@ -11,7 +11,7 @@ namespace Spider.Tests
     public class RulesTests
     {
         [Fact]
-        public void UpdateAvailabData_MergesRunsOfDates_BreaksOnGapOrChangedValue_AndCrossesTheMonthEnd()
+        public void UpdateAvailabData_MergesRunsOfDates_BreaksOnGapOrChangedValue_AndCrossesMonthAndYearEnds()
         {
             DataTable dt = new DataTable("Room");
             foreach (string column in new[] { "datum", "typ", "typcode", "anzahl", "zaehltyp" })
@@ -22,10 +22,17 @@ namespace Spider.Tests
             dt.Rows.Add("2026-05-01", "ROOM", "16167", "5", "2");
             dt.Rows.Add("2026-05-02", "ROOM", "16167", "4", "2");
             dt.Rows.Add("2026-05-04", "ROOM", "16167", "4", "2");
+            dt.Rows.Add("2026-12-31", "ROOM", "16167", "4", "2");
+            dt.Rows.Add("2027-01-01", "ROOM", "16167", "4", "2");
+            dt.Rows.Add("2027-02-28", "ROOM", "16167", "4", "2");
+            dt.Rows.Add("2027-03-01", "ROOM", "16167", "4", "2");
+            dt.Rows.Add("2028-02-28", "ROOM", "16167", "4", "2");
+            dt.Rows.Add("2028-03-01", "ROOM", "16167", "4", "2");
 
             DataTable merged = HotelInterfaceTools.UpdateAvailabData(dt, "typcode", "anzahl", "zaehltyp");
 
-            Assert.Equal(new[] { "2026-04-28..2026-05-01", "2026-05-02..2026-05-02", "2026-05-04..2026-05-04" },
+            Assert.Equal(new[] { "2026-04-28..2026-05-01", "2026-05-02..2026-05-02", "2026-05-04..2026-05-04",
+                                 "2026-12-31..2027-01-01", "2027-02-28..2027-03-01", "2028-02-28..2028-02-28", "2028-03-01..2028-03-01" },
                          merged.Rows.Cast<DataRow>().Select(r => r["von"] + ".." + r["bis"]).ToArray());
             Assert.False(merged.Columns.Contains("datum"));
         }
