@@ -35,7 +35,7 @@ namespace Spider
     {
       try
       {
-        System.Net.IPHostEntry a = System.Net.Dns.GetHostEntry(checkSite);
+        System.Net.Dns.GetHostEntry(checkSite);
         return true;
       }
       catch
@@ -405,7 +405,7 @@ namespace Spider
       byte counter = 1;
       string[] vonStr = null;
       string[] bisStr = null;
-      DataColumn vonColumn = dt.Columns.Add("von", typeof(System.String));
+      dt.Columns.Add("von", typeof(System.String));
       foreach(DataColumn column in dt.Columns)
       {
         // Cleared so the writes below succeed; the columns are made read-only again before
@@ -428,7 +428,7 @@ namespace Spider
       }
 
       dt.Columns.Remove("datum");
-      DataColumn bisColumn =  dt.Columns.Add("bis", typeof(System.String));
+      dt.Columns.Add("bis", typeof(System.String));
       DataTable mergedDt = new DataTable();
       // mergedDt is the same object as dt, so the input table itself is changed and rows are
       // deleted from it.
@@ -485,7 +485,6 @@ namespace Spider
     /// </summary>
     public static string getPath(string configPath, string kindOfPath)
     {
-      int i = 0;
       string path = null;
       string[] stringArray = new string[1000];
       string line;
@@ -506,7 +505,6 @@ namespace Spider
             path = stringArray[1] + "\\ifc\\internet\\spider\\";
           }
         }
-        i++;
       }
       file.Close();
       return path;
